@@ -1,0 +1,56 @@
+// Test helpers: start the example's scene with a settings file of the test's own, and read the look.
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public record Figure(float X, float Y, float Z, float Rotation, bool Clickable);
+
+public static class Play {
+	public static StringWriter Sounds;
+	static string prefs;
+
+	// A new settings file, then the scene and about a second of frames.
+	public static GameObject Start() {
+		prefs = Path.GetTempFileName();
+		return Restart();
+	}
+
+	// The scene again on the same settings file, as a second start of the program.
+	public static GameObject Restart() {
+		Host.Reset(prefs);
+		Host.Output = Sounds = new StringWriter();
+		GameObject gameMaster = Scene.Build();
+		Host.Wait(1);
+		return gameMaster;
+	}
+
+	public static List<Figure> Figures(string look = null) {
+		var figures = new List<Figure>();
+		foreach (Match m in Regex.Matches(look ?? Host.Look(), @"renderer Daruma\d*\(Clone\) at \(([-\d.]+), ([-\d.]+)\) z ([-\d.]+) rotation ([\d.]+) material \S+( clickable)?")) {
+			float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+			figures.Add(new Figure(F(1), F(2), F(3), F(4), m.Groups[5].Success));
+		}
+		return figures;
+	}
+
+	public static List<Figure> OnBoard(string look = null) { return Figures(look).Where(figure => figure.Z < 50).ToList(); }
+
+	// The centre of the button or picture drawn under that name.
+	public static (float, float) Where(string name, string look = null) {
+		Match m = Regex.Match(look ?? Host.Look(), @"(button|texture) " + name + @" at \(([-\d.]+), ([-\d.]+), ([\d.]+) x ([\d.]+)\)");
+		Assert.True(m.Success, name + " is not drawn");
+		float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+		return (F(2) + F(4) / 2, F(3) + F(5) / 2);
+	}
+
+	public static void Press(string button) {
+		var (x, y) = Where(button);
+		Host.Click(x, y);
+	}
+}
