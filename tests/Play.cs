@@ -12,7 +12,7 @@ using Xunit;
 public record Figure(float X, float Y, float Z, float Rotation, bool Clickable);
 
 public static class Play {
-	public static StringWriter Sounds;
+	public static StringWriter Output;
 	static string prefs;
 
 	// A new settings file, then the scene and about a second of frames.
@@ -24,7 +24,7 @@ public static class Play {
 	// The scene again on the same settings file, as a second start of the program.
 	public static GameObject Restart() {
 		Host.Reset(prefs);
-		Host.Output = Sounds = new StringWriter();
+		Host.Output = Output = new StringWriter();
 		GameObject gameMaster = Scene.Build();
 		Host.Wait(1);
 		return gameMaster;
@@ -47,6 +47,44 @@ public static class Play {
 		Assert.True(m.Success, name + " is not drawn");
 		float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
 		return (F(2) + F(4) / 2, F(3) + F(5) / 2);
+	}
+
+	public static GameCellAction[] Cells() { return (GameCellAction[])Object.FindObjectsOfType(typeof(GameCellAction)); }
+
+	public static GameCellAction Facing0() { return Cells().First(cell => cell.RefDirection() == 0); }
+
+	// A click at the cell's figure, where the main camera shows it.
+	public static void Click(GameCellAction cell) {
+		Vector3 point = Camera.main.WorldToScreenPoint(cell.transform.position);
+		Host.Click(point.x, Screen.height - point.y);
+	}
+
+	// Clicks each in turn, letting the spins end.
+	public static void Take(IEnumerable<GameCellAction> cells) {
+		foreach (GameCellAction cell in cells) {
+			Click(cell);
+			Host.Wait(0.5f);
+		}
+	}
+
+	// An order of removal that clears the board, or one that ends in a dead end; the board is left as it was.
+	public static List<GameCellAction> Solve(bool clear) {
+		var order = new List<GameCellAction>();
+		return Search(Cells(), order, clear) ? order : null;
+	}
+
+	static bool Search(GameCellAction[] cells, List<GameCellAction> order, bool clear) {
+		GameCellAction[] open = cells.Where(cell => cell.RefDirection() == 0).ToArray();
+		if (open.Length == 0) return clear == cells.All(cell => cell.RefDirection() < 0);
+		foreach (GameCellAction cell in open) {
+			cell.CellOut();
+			order.Add(cell);
+			bool found = Search(cells, order, clear);
+			cell.CellIn();
+			if (found) return true;
+			order.RemoveAt(order.Count - 1);
+		}
+		return false;
 	}
 
 	public static void Press(string button) {

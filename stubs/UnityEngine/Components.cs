@@ -62,14 +62,16 @@ namespace UnityEngine {
 
 		float Scale { get { return rect.height * Screen.height / (2 * orthographicSize); } }
 
-		// Screen points here are in pixels from the top left, as GUI and the host use them.
-		internal Vector2 WorldToScreen(Vector3 point) {
+		// In pixels from the bottom left, as in Unity.
+		public Vector3 WorldToScreenPoint(Vector3 position) {
 			Vector3 eye = transform.position;
-			return new Vector2(
-				(rect.x + rect.width / 2) * Screen.width + (point.x - eye.x) * Scale,
-				Screen.height - ((rect.y + rect.height / 2) * Screen.height + (point.y - eye.y) * Scale));
+			return new Vector3(
+				(rect.x + rect.width / 2) * Screen.width + (position.x - eye.x) * Scale,
+				(rect.y + rect.height / 2) * Screen.height + (position.y - eye.y) * Scale,
+				position.z - eye.z);
 		}
 
+		// From pixels from the top left, as GUI and the host use them.
 		internal Vector2 ScreenToWorld(Vector2 point) {
 			Vector3 eye = transform.position;
 			return new Vector2(
