@@ -32,7 +32,7 @@ public static class Play {
 
 	public static List<Figure> Figures(string look = null) {
 		var figures = new List<Figure>();
-		foreach (Match m in Regex.Matches(look ?? Host.Look(), @"renderer Daruma\d*\(Clone\) at \(([-\d.]+), ([-\d.]+)\) z ([-\d.]+) rotation ([\d.]+) material \S+( clickable)?")) {
+		foreach (Match m in Regex.Matches(look ?? Host.Look(), @"renderer (?:Daruma\(Clone\)|Daruma\d+A) at \(([-\d.]+), ([-\d.]+)\) z ([-\d.]+) rotation ([\d.]+) material \S+( clickable)?")) {
 			float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
 			figures.Add(new Figure(F(1), F(2), F(3), F(4), m.Groups[5].Success));
 		}
