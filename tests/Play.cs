@@ -15,6 +15,13 @@ public static class Play {
 	public static StringWriter Output;
 	static string prefs;
 
+	// A home of the tests' own, with the desktop folder that screenshots go to.
+	static Play() {
+		string home = Directory.CreateTempSubdirectory().FullName;
+		Directory.CreateDirectory(Path.Combine(home, "Desktop"));
+		System.Environment.SetEnvironmentVariable("HOME", home);
+	}
+
 	// A new settings file, then the scene and about a second of frames.
 	public static GameObject Start() {
 		prefs = Path.GetTempFileName();
