@@ -46,7 +46,6 @@ namespace UnityEngine {
 
 	// Orthographic only, looking along +z.
 	public class Camera : Behaviour {
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
