@@ -212,10 +212,10 @@ public class DarumaAction : MonoBehaviour
 				
 				if (theAnimationMode) {
 					itsOwner.SetBusy(true);
-					// This is zero only when the new direction equals itsDirection, which here
-					// happens only when an off-board figure is placed at 0. For example, 0 to 2
-					// gives (2+9)%6-3 = 2, so phase 3.
-					if (((theDirection - itsDirection + 9) % 6 - 3)!=0) {
+					// A positive difference spins right and the rest spin left, the short way. It is
+					// zero only when an off-board figure is placed at 0. For example, 0 to 2 gives
+					// (2+9)%6-3 = 2, so phase 3, and 0 to 5 gives -1, so phase 4.
+					if (0 < ((theDirection - itsDirection + 9) % 6 - 3)) {
 						itsPhase = 3;
 					} else {
 						itsPhase = 4;

@@ -140,7 +140,7 @@ public class DarumaFaceManager : MonoBehaviour
         this.SetAccessTable(itsAccessTable);
         itsCurrentFace = -1;
         itsSelectFace = PlayerPrefs.GetInt("DarumaFaceIndex", 0);
-        if (itsAccessTable[itsSelectFace] < 3)
+        if (itsAccessTableSize <= itsSelectFace || itsAccessTable[itsSelectFace] < 3)
         {
             itsSelectFace = 0;
         }

@@ -9,9 +9,7 @@ public class RandomOrderGenerator : MonoBehaviour {
 			 pTable[i] = i;
 		if (2 < theSize) {
 			for (int i = 0; i < theSize; ++i) {
-				pTmp = Random.Range(0, theSize - 1);
-				if (i <= pTmp)
-					++pTmp;
+				pTmp = Random.Range(i, theSize);
 				pIdx = pTable[i];
 				pTable[i] = pTable[pTmp];
 				pTable[pTmp] = pIdx;
