@@ -72,15 +72,15 @@ public class Daruma69Action : MonoBehaviour
 		float angle;
 		
 		angle = -30.0f * theTimeConvert;
-		Vector3 angle2 = itsHourHand.localEulerAngles;
-		angle2.z = angle;
-		itsHourHand.localEulerAngles = angle2;
+		Vector3 angles = itsHourHand.localEulerAngles;
+		angles.z = angle;
+		itsHourHand.localEulerAngles = angles;
 		
 		
 		angle = -6.0f * theMinuteConvert;
-		angle2 = itsMinuteHand.localEulerAngles;
-		angle2.z = angle;
-		itsMinuteHand.localEulerAngles = angle2;
+		angles = itsMinuteHand.localEulerAngles;
+		angles.z = angle;
+		itsMinuteHand.localEulerAngles = angles;
 		
 	}
 }

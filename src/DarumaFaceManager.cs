@@ -253,16 +253,16 @@ public class DarumaFaceManager : MonoBehaviour
                     itsCommentAlpha = itsCommentAlpha - (0.5f * Time.deltaTime);
                     if (itsCommentAlpha < 0)
                     {
-                        var tColor0 = itsCommentStyle.normal.textColor;
-                        tColor0.a = 0;
-                        itsCommentStyle.normal.textColor = tColor0;
+                        var tColor = itsCommentStyle.normal.textColor;
+                        tColor.a = 0;
+                        itsCommentStyle.normal.textColor = tColor;
                         itsCommentPhase = 0;
                     }
                     else
                     {
-                        var tColor1 = itsCommentStyle.normal.textColor;
-                        tColor1.a = itsCommentAlpha;
-                        itsCommentStyle.normal.textColor = tColor1;
+                        var tColor = itsCommentStyle.normal.textColor;
+                        tColor.a = itsCommentAlpha;
+                        itsCommentStyle.normal.textColor = tColor;
                     }
                     break;
                 }

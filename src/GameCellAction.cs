@@ -42,23 +42,23 @@ public class GameCellAction : MonoBehaviour
 
     public void MakeDaruma(GameObject theDaruma)
     {
-        int tLayer;
+        int tDirection;
         int tLevel;
         if (itsDarumaObject)
         {
-            tLayer = itsDarumaAction.RefDirection();
+            tDirection = itsDarumaAction.RefDirection();
             tLevel = itsDarumaAction.RefAppearanceLevel();
             UnityEngine.Object.Destroy(itsDarumaObject);
         }
         else
         {
-            tLayer = -1;
+            tDirection = -1;
             tLevel = 0;
         }
         itsDarumaObject = (GameObject)Instantiate(theDaruma, this.transform.position, Quaternion.identity);
         itsDarumaObject.transform.parent = this.transform;
         itsDarumaAction = itsDarumaObject.GetComponent<DarumaAction>();
-        itsDarumaAction.SetInitStatus(tLayer, tLevel);
+        itsDarumaAction.SetInitStatus(tDirection, tLevel);
     }
 
     public void SetDirection(int theDirection, bool theAnimationMode)

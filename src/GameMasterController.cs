@@ -298,16 +298,16 @@ public class GameMasterController : MonoBehaviour {
 	}
 
 	private float TargetCameraSize() {
-		float aL0;
+		float aZoomBase;
 		float aRate;
 		if(itsCaptureMode) {
-			aL0 = 6;
+			aZoomBase = 6;
 			aRate = 0.75f;
 		} else {
-			aL0 = itsZoomBase;
+			aZoomBase = itsZoomBase;
 			aRate = itsZoomRate;
 		}
-		float aL1 = (itsZoomMode) ? ((aL0 <= itsGameLevel) ? itsGameLevel : itsGameLevel + (aL0 - itsGameLevel) * (1 - aRate)) : aL0;
+		float aL1 = (itsZoomMode) ? ((aZoomBase <= itsGameLevel) ? itsGameLevel : itsGameLevel + (aZoomBase - itsGameLevel) * (1 - aRate)) : aZoomBase;
 		return aL1;
 	}
 	

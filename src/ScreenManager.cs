@@ -53,16 +53,16 @@ public class ScreenManager : MonoBehaviour
 				theScreenManagerCameras = (ScreenManagerCamera[])FindObjectsOfType(typeof(ScreenManagerCamera));
 
 				if (theScreenManagerCameras != null)
-					foreach (ScreenManagerCamera theScreenManagerCameraa in theScreenManagerCameras)
-						theScreenManagerCameraa.ChangeAspect(itsCurrentAspect / itsStandardAspect);
+					foreach (ScreenManagerCamera theScreenManagerCamera in theScreenManagerCameras)
+						theScreenManagerCamera.ChangeAspect(itsCurrentAspect / itsStandardAspect);
 
 				SetupAspect();
 
 				theScreenManagerGuis = (ScreenManagerGui[])FindObjectsOfType(typeof(ScreenManagerGui));
 
 				if (theScreenManagerGuis != null)
-					foreach (ScreenManagerGui theScreenManagerGuia in theScreenManagerGuis)
-						theScreenManagerGuia.ChangeMatrix(GetGuiMatrix(Vector2.zero, 1, 0));
+					foreach (ScreenManagerGui theScreenManagerGui in theScreenManagerGuis)
+						theScreenManagerGui.ChangeMatrix(GetGuiMatrix(Vector2.zero, 1, 0));
 			}
 			yield return new WaitForSeconds(0.1f);
 		}
