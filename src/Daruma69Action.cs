@@ -30,7 +30,7 @@ public class Daruma69Action : MonoBehaviour
 	
 	public virtual IEnumerator Start()
 	{
-		DateTime theDate = new DateTime();
+		DateTime theDate;
 		int theHour;
 		int theMinute;
 		int theSecond;
@@ -65,9 +65,9 @@ public class Daruma69Action : MonoBehaviour
 		// degrees per minute including seconds. For example, 15:30:00 gives a minute value of 30
 		// and an hour value of 15.5, so -180 for the minute hand and -465 for the hour hand, the
 		// same pose as -105.
-		theMinuteConvert = theSecond/60.0f + (float)theMinute;
+		theMinuteConvert = theSecond/60.0f + theMinute;
 		
-		theTimeConvert = theMinuteConvert / 60.0f + (float)theHour;
+		theTimeConvert = theMinuteConvert / 60.0f + theHour;
 
 		float angle;
 		

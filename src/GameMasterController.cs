@@ -307,8 +307,7 @@ public class GameMasterController : MonoBehaviour {
 			aZoomBase = itsZoomBase;
 			aRate = itsZoomRate;
 		}
-		float aL1 = (itsZoomMode) ? ((aZoomBase <= itsGameLevel) ? itsGameLevel : itsGameLevel + (aZoomBase - itsGameLevel) * (1 - aRate)) : aZoomBase;
-		return aL1;
+		return (itsZoomMode) ? ((aZoomBase <= itsGameLevel) ? itsGameLevel : itsGameLevel + (aZoomBase - itsGameLevel) * (1 - aRate)) : aZoomBase;
 	}
 	
 	public void OnGUI() {
@@ -397,13 +396,11 @@ public class GameMasterController : MonoBehaviour {
 	}
 
 	private IEnumerator ResultTestSequence() {
-		GameCellAction theGameCell = null;
 		int theDirection = 0;
 		bool theTestFlag1 = false;	// If true then dead end exist.
 		bool theTestFlag2 = false;	// If true then room exist.
 		itsResultIndex = 0;
-		foreach(Object theObject in itsGameCells) {
-			theGameCell = (GameCellAction)theObject;
+		foreach(GameCellAction theGameCell in itsGameCells) {
 			theDirection = theGameCell.RefDirection();
 			if(0 <= theDirection) {
 				if(0 < theDirection) {

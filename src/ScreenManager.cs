@@ -25,15 +25,14 @@ public class ScreenManager : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		ScreenManager self_ = this;
-		self_.itsCamera = this.camera;
-		self_.itsCurrentWidth = self_.itsStandardWidth;
-		self_.itsCurrentHeight = self_.itsStandardHeight;
+		itsCamera = this.camera;
+		itsCurrentWidth = itsStandardWidth;
+		itsCurrentHeight = itsStandardHeight;
 
-		self_.itsCurrentAspect = 90f * self_.itsCurrentWidth / self_.itsCurrentHeight;
-		self_.itsStandardAspect = self_.itsCurrentAspect;
+		itsCurrentAspect = 90f * itsCurrentWidth / itsCurrentHeight;
+		itsStandardAspect = itsCurrentAspect;
 
-		self_.SetupAspect();
+		SetupAspect();
 	}
 
 	public virtual IEnumerator Start()
@@ -70,7 +69,7 @@ public class ScreenManager : MonoBehaviour
 
 	void SetupAspect()
 	{
-		float theAspect = default(float);
+		float theAspect;
 
 	    itsStandardSize = new Vector2(itsStandardWidth, itsStandardHeight);
 	    itsCurrentSize = new Vector2(itsCurrentWidth, itsCurrentHeight);
@@ -108,9 +107,9 @@ public class ScreenManager : MonoBehaviour
 
 	public static Matrix4x4 GetGuiMatrix(Vector2 thePosition, float theSize, float theAngle)
 	{
-		Vector3    theTranslation = default(Vector3);
-		Quaternion theRotation    = default(Quaternion);
-		Vector3    theScale       = default(Vector3);
+		Vector3    theTranslation;
+		Quaternion theRotation;
+		Vector3    theScale;
 
 		if (0 < itsGuiScale)
 		{
