@@ -601,8 +601,4 @@ public class DarumaFaceManager : MonoBehaviour
     {
         itsGuiMatrix = theGuiMatrix;
     }
-
-    public void Main()
-    {
-    }
 }

@@ -115,8 +115,4 @@ public class GameCellAction : MonoBehaviour
     {
         return itsDarumaAction;
     }
-
-    public void Main()
-    {
-    }
 }
