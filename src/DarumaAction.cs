@@ -76,8 +76,8 @@ public class DarumaAction : MonoBehaviour
 		itsTransform.localPosition = Vector3.forward * 100;
 		itsTransform.localRotation = Quaternion.identity;
 		
-		// The shadow is a child so it moves with the figure; PlaceShadow resets its world offset
-		// and rotation so it does not turn with the figure.
+		// The shadow is a child so it moves and turns with the figure; PlaceShadow keeps its
+		// offset fixed in world space, so it always falls the same way.
 		itsShadowTransform = ((GameObject)Instantiate(itsShadowPlane, itsTransform.position, Quaternion.identity)).transform;
 		itsShadowTransform.parent = itsTransform;
 		PlaceShadow();
